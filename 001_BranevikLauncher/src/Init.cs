@@ -52,9 +52,7 @@ namespace Branevik.Launcher
 						}
 					}
 				}
-				// With UseShellExecute off, the relative path resolves against the launcher's
-				// current directory, not WorkingDirectory.
-				ProcessStartInfo processInfo = new ProcessStartInfo(".\\TRA.EXE");
+				ProcessStartInfo processInfo = new ProcessStartInfo(Path.Combine(Helper.GetAppDir(), "TRA.EXE"));
 				processInfo.UseShellExecute = false;
 				processInfo.WorkingDirectory = Helper.GetAppDir();
 				using (Process process = Process.Start(processInfo))
