@@ -38,15 +38,14 @@ namespace Branevik.Lib.Install
 				lines.AddRange(File.ReadAllLines(iniPath, Encoding.Default));
 			int sectionEnd;
 			int keyLine = FindKey(lines, section, key, out sectionEnd);
-			string newLine = key + "=" + value;
 			if(keyLine >= 0)
-				lines[keyLine] = newLine;
+				lines[keyLine] = lines[keyLine].Substring(0, lines[keyLine].IndexOf('=')).Trim() + "=" + value;
 			else if(sectionEnd >= 0)
-				lines.Insert(sectionEnd, newLine);
+				lines.Insert(sectionEnd, key + "=" + value);
 			else
 			{
 				lines.Add("[" + section + "]");
-				lines.Add(newLine);
+				lines.Add(key + "=" + value);
 			}
 			File.WriteAllLines(iniPath, lines.ToArray(), Encoding.Default);
 		}
