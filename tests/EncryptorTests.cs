@@ -77,10 +77,16 @@ namespace Branevik.Tests
 					Assert.Equal(dataDir, ((FileDialog)typeof(EncryptorForm).GetField(dialog, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).InitialDirectory);
 
 				Find<TextBox>(form, "inputFileTextBox").Text = inFile;
-				Find<TextBox>(form, "outputFileTextBox").Text = Path.Combine(dataDir, "IN.MDS");
+				var outFile = Path.Combine(dataDir, "IN.MDS");
+				File.WriteAllText(outFile, "kept");
+				Find<TextBox>(form, "outputFileTextBox").Text = outFile;
 				var convert = Find<Button>(form, "secureDatabaseButton");
 				convert.Enabled = true;
 				Find<CheckBox>(form, "deleteSourceCheckBox").Checked = true;
+				Assert.Contains("already exists", ModalDialogs.CloseEach(convert.PerformClick).Single());
+				Assert.Equal("kept", File.ReadAllText(outFile));
+
+				File.Delete(outFile);
 				var shown = ModalDialogs.CloseEach(convert.PerformClick);
 
 				Assert.Contains(DriveLetterError, shown.Single());
