@@ -263,8 +263,14 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			progressMonitor.Text3 = "Time Remaining:";
 			progressMonitor.OnCancel += progressMonitor_OnCancel;
 
-			inputStream = File.OpenRead(inputFile);
-			outputStream = File.Create(outputFile);
+			try {
+				inputStream = File.OpenRead(inputFile);
+				outputStream = File.Create(outputFile);
+			}
+			catch {
+				Dispose();
+				throw;
+			}
 			inputSizeBytes = GetStreamLength(inputStream);
 		}
 		~EncryptHelper()
