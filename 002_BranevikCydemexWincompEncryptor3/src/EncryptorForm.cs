@@ -32,11 +32,11 @@ namespace Branevik.Cydemex.WincompEncryptor32
 		}
 		
 		private void InitializeComponent() {
-			var gemYearLabel = new ToolStripMenuItem();
+			var fileMenuItem = new ToolStripMenuItem();
 			var exitMenuItem = new ToolStripMenuItem();
 			var helpMenuItem = new ToolStripMenuItem();
 			var aboutMenuItem = new ToolStripMenuItem();
-			var sourceLabel = new GroupBox();
+			var sourceGroupBox = new GroupBox();
 			var destinationGroupBox = new GroupBox();
 			var resources = new System.ComponentModel.ComponentResourceManager(typeof(EncryptorForm));
 			inputBrowseButton = new Button();
@@ -49,17 +49,17 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			saveDialog = new SaveFileDialog();
 			openDialog = new OpenFileDialog();
 			label1 = new Label();
-			sourceLabel.SuspendLayout();
+			sourceGroupBox.SuspendLayout();
 			destinationGroupBox.SuspendLayout();
 			mainMenuStrip.SuspendLayout();
 			SuspendLayout();
 			// 
-			// gemYearLabel
+			// fileMenuItem
 			// 
-			gemYearLabel.DropDownItems.AddRange(new ToolStripItem[] {exitMenuItem});
-			gemYearLabel.Name = "fileToolStripMenuItem";
-			gemYearLabel.Size = new System.Drawing.Size(35, 20);
-			gemYearLabel.Text = "&File";
+			fileMenuItem.DropDownItems.AddRange(new ToolStripItem[] {exitMenuItem});
+			fileMenuItem.Name = "fileToolStripMenuItem";
+			fileMenuItem.Size = new System.Drawing.Size(35, 20);
+			fileMenuItem.Text = "&File";
 			// 
 			// exitMenuItem
 			// 
@@ -77,22 +77,22 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			// 
 			// aboutMenuItem
 			// 
-			aboutMenuItem.Name = "abToolStripMenuItem";
+			aboutMenuItem.Name = "aboutToolStripMenuItem";
 			aboutMenuItem.Size = new System.Drawing.Size(114, 22);
 			aboutMenuItem.Text = "&About";
-			aboutMenuItem.Click += new EventHandler(abToolStripMenuItem_Click);
+			aboutMenuItem.Click += new EventHandler(aboutToolStripMenuItem_Click);
 			// 
-			// sourceLabel
+			// sourceGroupBox
 			// 
-			sourceLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-			sourceLabel.Controls.Add(inputBrowseButton);
-			sourceLabel.Controls.Add(inputFileTextBox);
-			sourceLabel.Location = new System.Drawing.Point(9, 35);
-			sourceLabel.Name = "sourceGroupBox";
-			sourceLabel.Size = new System.Drawing.Size(416, 51);
-			sourceLabel.TabIndex = 9;
-			sourceLabel.TabStop = false;
-			sourceLabel.Text = "Source - Unsecured Wincomp Database";
+			sourceGroupBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+			sourceGroupBox.Controls.Add(inputBrowseButton);
+			sourceGroupBox.Controls.Add(inputFileTextBox);
+			sourceGroupBox.Location = new System.Drawing.Point(9, 35);
+			sourceGroupBox.Name = "sourceGroupBox";
+			sourceGroupBox.Size = new System.Drawing.Size(416, 51);
+			sourceGroupBox.TabIndex = 9;
+			sourceGroupBox.TabStop = false;
+			sourceGroupBox.Text = "Source - Unsecured Wincomp Database";
 			// 
 			// inputBrowseButton
 			// 
@@ -144,7 +144,7 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			// 
 			// mainMenuStrip
 			// 
-			mainMenuStrip.Items.AddRange(new ToolStripItem[] {gemYearLabel, helpMenuItem});
+			mainMenuStrip.Items.AddRange(new ToolStripItem[] {fileMenuItem, helpMenuItem});
 			mainMenuStrip.Location = new System.Drawing.Point(0, 0);
 			mainMenuStrip.Name = "mainMenuStrip";
 			mainMenuStrip.Size = new System.Drawing.Size(434, 24);
@@ -198,7 +198,7 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			ClientSize = new System.Drawing.Size(434, 269);
 			Controls.Add(label1);
 			Controls.Add(destinationGroupBox);
-			Controls.Add(sourceLabel);
+			Controls.Add(sourceGroupBox);
 			Controls.Add(secureDatabaseButton);
 			Controls.Add(deleteSourceCheckBox);
 			Controls.Add(mainMenuStrip);
@@ -208,8 +208,8 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			Name = "EncryptorForm";
 			ShowIcon = false;
 			SizeGripStyle = SizeGripStyle.Hide;
-			sourceLabel.ResumeLayout(false);
-			sourceLabel.PerformLayout();
+			sourceGroupBox.ResumeLayout(false);
+			sourceGroupBox.PerformLayout();
 			destinationGroupBox.ResumeLayout(false);
 			destinationGroupBox.PerformLayout();
 			mainMenuStrip.ResumeLayout(false);
@@ -244,7 +244,7 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			}
 		}
 		
-		private void abToolStripMenuItem_Click(object sender, EventArgs e)
+		private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			try {
 				var productName = AppSettings.VendorInfo.ProductName;
@@ -278,8 +278,8 @@ namespace Branevik.Cydemex.WincompEncryptor32
 					var sourceFile = openDialog.FileName.ToUpper();
 					
 					if(outputFileTextBox.Text.Length == 0) {
-						var jetCalLength = sourceFile.Length - 3;
-						var outputFileWithoutExtension = sourceFile.Substring(0, jetCalLength);
+						var lengthWithoutExtension = sourceFile.Length - 3;
+						var outputFileWithoutExtension = sourceFile.Substring(0, lengthWithoutExtension);
 						var outputFile = outputFileWithoutExtension + "MDS";
 						outputFileTextBox.Text = outputFile;
 					}
