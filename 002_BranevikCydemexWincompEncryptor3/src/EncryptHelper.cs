@@ -34,8 +34,7 @@ namespace Branevik.Cydemex.WincompEncryptor32
 
 			progressMonitor.Show();
 			var initVector = GetInitializationVector();
-			var tmp = encrypt ? outputFile : inputFile;
-			var rc2Key = GetKey(tmp);
+			var rc2Key = GetKey(encrypt ? outputFile : inputFile);
 
 			var streamCopier = InitStreamCopier();
 
@@ -115,25 +114,23 @@ namespace Branevik.Cydemex.WincompEncryptor32
 				sizeProgress = Math.Round(totalKiloBytes, 2);
 			}
 
-			string sizeProgress1;
+			string sizeText;
 			if(inputSizeBytes <= 0) {
-				sizeProgress1 = "Unknown";
+				sizeText = "Unknown";
 			}
 			else {
-				sizeProgress1 = sizeProgress.ToString();
+				sizeText = sizeProgress.ToString();
 			}
 
-			var sb2 = "Progress:  {1} {0} of {2} {0}".FormatWith(
-				unit, readProgress, sizeProgress1);
-
-			progressMonitor.Text1 = sb2;
+			progressMonitor.Text1 = "Progress:  {1} {0} of {2} {0}".FormatWith(
+				unit, readProgress, sizeText);
 		}
 
 		private void UpdateSpeedText(long readBytes)
 		{
 			var readKiloBytes = readBytes / BYTES_IN_A_KILOBYTE;
 			var totalKiloBytes = inputSizeBytes / BYTES_IN_A_KILOBYTE;
-			var bytesRemaining = totalKiloBytes - readKiloBytes;
+			var kiloBytesRemaining = totalKiloBytes - readKiloBytes;
 
 			var endTime = DateTime.UtcNow;
 			var elapsedTime = endTime.Subtract(startTime);
@@ -147,54 +144,50 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			}
 
 			string unit;
-			double progressLog;
+			double speed;
 
 			if(currentTransferSpeedKBPS >= 1000) {
 				unit = "MB";
-				progressLog = Math.Round(currentTransferSpeedKBPS/1000, 2);
+				speed = Math.Round(currentTransferSpeedKBPS/1000, 2);
 			}
 			else {
 				unit = "KB";
-				progressLog = Math.Round(currentTransferSpeedKBPS, 2);
+				speed = Math.Round(currentTransferSpeedKBPS, 2);
 			}
 
-			var sb2 = "Speed:  {0} {1}/s".FormatWith(progressLog, unit);
-
-			progressMonitor.Text2 = sb2;
+			progressMonitor.Text2 = "Speed:  {0} {1}/s".FormatWith(speed, unit);
 
 			if(currentTransferSpeedKBPS == 0.0) {
 				progressMonitor.Text3 = "Time Remaining:  Unknown";
 				return;
 			}
 
-			var secondsRemaining = bytesRemaining/currentTransferSpeedKBPS;
+			var secondsRemaining = kiloBytesRemaining/currentTransferSpeedKBPS;
 			var secondsComponent = secondsRemaining%60;
 			var ceilingSeconds = (long)Math.Ceiling(secondsComponent);
 
 			var minutesRemaining = secondsRemaining/60;
 			var floorMinutes = (long)Math.Floor(minutesRemaining);
 
-			const string minuteDescLabelMsg = "minutes";
-			const string secondDescLabelMsg = "seconds";
-			var minuteDescLabel = floorMinutes == 1 ? "minute" : minuteDescLabelMsg;
-			var secondDescLabel = ceilingSeconds == 1 ? "second" : secondDescLabelMsg;
+			var minuteDescLabel = floorMinutes == 1 ? "minute" : "minutes";
+			var secondDescLabel = ceilingSeconds == 1 ? "second" : "seconds";
 
-			const string timeRemainingLabelMaskWithHours = "Time Remaining:  {0} {1}, {2} {3}";
+			const string timeRemainingLabelMaskWithMinutes = "Time Remaining:  {0} {1}, {2} {3}";
 			const string timeRemainingLabelMask = "Time Remaining:  {2} {3}";
 			const string timeFinishedMsg = "Time Remaining:  Finished";
 
-			string timeRemainingLabelMask1;
+			string chosenLabelMask;
 			if(floorMinutes > 0) {
-				timeRemainingLabelMask1 = timeRemainingLabelMaskWithHours;
+				chosenLabelMask = timeRemainingLabelMaskWithMinutes;
 			}
 			else if (ceilingSeconds > 0) {
-				timeRemainingLabelMask1 = timeRemainingLabelMask;
+				chosenLabelMask = timeRemainingLabelMask;
 			}
 			else {
-				timeRemainingLabelMask1 = timeFinishedMsg;
+				chosenLabelMask = timeFinishedMsg;
 			}
-			progressMonitor.Text3 = timeRemainingLabelMask1.FormatWith(floorMinutes, minuteDescLabel,
-			                                                           ceilingSeconds, secondDescLabel);
+			progressMonitor.Text3 = chosenLabelMask.FormatWith(floorMinutes, minuteDescLabel,
+			                                                   ceilingSeconds, secondDescLabel);
 		}
 		
 		private long GetStreamLength(Stream strm)
@@ -216,14 +209,12 @@ namespace Branevik.Cydemex.WincompEncryptor32
 			}
 			var driveLetterChar = driveLetter[0];
 			var volumeSerialNumber = IOUtility.GetVolumeSerialNumber(driveLetterChar);
-			var rc2Key = BitConverter.GetBytes(volumeSerialNumber);
-			return rc2Key;
+			return BitConverter.GetBytes(volumeSerialNumber);
 		}
 		
 		private byte[] GetInitializationVector()
 		{
-			var initVector = new byte[] {0x99, 0x39, 0xbb, 0xe3, 0xda, 0x6f, 0x18, 0xee};
-			return initVector;
+			return new byte[] {0x99, 0x39, 0xbb, 0xe3, 0xda, 0x6f, 0x18, 0xee};
 		}
 
 		protected void Dispose(bool disposing)
