@@ -26,14 +26,14 @@ namespace Branevik.Launcher
 					string strDriveName = strDataDir[0] + ":";
 					string strWinPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.System);
 					strWinPath = Helper.RemoveTrailingSlash(strWinPath);
-					string strSubstExe = strWinPath + "\\net.exe";
-					if(File.Exists(strSubstExe))
+					string strNetExe = strWinPath + "\\net.exe";
+					if(File.Exists(strNetExe))
 					{
 						string strArgs = "start " + strDriveName;
-						ProcessStartInfo raInfo = new ProcessStartInfo(strSubstExe, strArgs);
-						raInfo.CreateNoWindow = true;
-						raInfo.WindowStyle = ProcessWindowStyle.Hidden;
-						using (Process proc = Process.Start(raInfo))
+						ProcessStartInfo netStartInfo = new ProcessStartInfo(strNetExe, strArgs);
+						netStartInfo.CreateNoWindow = true;
+						netStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+						using (Process proc = Process.Start(netStartInfo))
 						{
 							// Blocks until net.exe finishes, so the drive command completes before
 							// the settings are rewritten and TRA.EXE starts.
